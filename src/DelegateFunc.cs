@@ -1,0 +1,4 @@
+/// <summary>
+/// Parameterless void callback type.
+/// </summary>
+public delegate void DelegateFunc();
