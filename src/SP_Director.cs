@@ -188,7 +188,7 @@ public class SP_Director : Singleton<SP_Director>
     }
 
     /// <summary>
-    /// Starts the next level. When the level count reaches 10 it instead awards stars: 0–5 errors
+    /// Starts the next level. After the tenth level it instead awards stars: 0–5 errors
     /// give 3, 6–10 give 2, more give 1.
     /// </summary>
     private void BeginGloalGame()
@@ -196,11 +196,11 @@ public class SP_Director : Singleton<SP_Director>
         SetIsGameTime(false);
 
         // 一共10关
-        if ((game_level + 1) > 10)
+        if (game_level > 10)
         {
             return;
         }
-        else if ((game_level + 1) == 10)
+        else if (game_level == 10)
         {
             if (game_error <= 5)
             {

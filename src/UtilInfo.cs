@@ -21,9 +21,9 @@ public class UtilInfo {
 			case SystemLanguage.English : return "en";
 			case SystemLanguage.Estonian : return "et";
 			case SystemLanguage.Faroese : return "fo";
-			// Finnish maps to "fu" and Norwegian to "nn", exactly as written. The other side must
+			// Norwegian maps to "nn", exactly as written. The other side must
 			// use the same codes.
-			case SystemLanguage.Finnish : return "fu";
+			case SystemLanguage.Finnish : return "fi";
 			case SystemLanguage.French : return "fr";
 			case SystemLanguage.German : return "de";
 			case SystemLanguage.Greek : return "el";
