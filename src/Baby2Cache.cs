@@ -403,7 +403,7 @@ public class Baby2Cache : MonoBehaviour {
     private static string RemoveBom(string p) {
         // The UTF-8 preamble decoded as text is the single BOM character.
         string newP = Encoding.UTF8.GetString(Encoding.UTF8.GetPreamble());
-        if(p.StartsWith(newP)) {
+        if(p.StartsWith(newP, StringComparison.Ordinal)) {
             p = p.Remove(0, newP.Length);
         }
         return p.Replace("\0", System.String.Empty);

@@ -34,7 +34,7 @@ namespace PromoServer
             string path = request.Url.AbsolutePath;
             string file = null;
             string contentType = null;
-            bool get = request.HttpMethod == "GET" || request.HttpMethod == "HEAD";
+            bool get = request.HttpMethod == "GET";
             if (get && path == "/promotion/v0/moregame")
             {
                 string lang = request.QueryString["lang"];
@@ -53,7 +53,7 @@ namespace PromoServer
                 response.StatusCode = 200;
                 response.ContentType = contentType;
                 response.ContentLength64 = body.Length;
-                if (request.HttpMethod == "GET") response.OutputStream.Write(body, 0, body.Length);
+                response.OutputStream.Write(body, 0, body.Length);
             }
             else
             {
