@@ -31,10 +31,10 @@ namespace UnityEngine
         public float volume = 1;
         public bool loop;
         private bool playing;
-        private double started;
+        private double startedAt;
         private float playingLength;
 
-        public bool isPlaying { get { return playing && (loop || Time.unscaled - started < playingLength); } }
+        public bool isPlaying { get { return playing && (loop || Time.unscaled - startedAt < playingLength); } }
 
         public void Play()
         {
@@ -50,7 +50,7 @@ namespace UnityEngine
         private void Begin(AudioClip c)
         {
             playing = true;
-            started = Time.unscaled;
+            startedAt = Time.unscaled;
             playingLength = c.length;
             Host.Print("sound: " + c.name);
         }
