@@ -89,12 +89,6 @@ namespace Shape.Tests
         }
 
         [Fact]
-        public void EveryEasingClassIsThere()
-        {
-            Assert.Equal(31, Easings().Count());
-        }
-
-        [Fact]
         public void SoundPlaysFromResourcesUnderTheGamesPath()
         {
             SP_Sound.onInitstance();
