@@ -138,7 +138,7 @@ namespace Example
             time.AddComponent<TweenScale>();
             time.AddComponent<SP_UITime>();
 
-            // The pause button: a click (OnClick) goes home, OnPressBackButton pauses.
+            // The pause button: a click (OnClick) or OnPressBackButton pauses.
             GameObject backbutton = Make("backbutton", 447, 319);
             GameObject pause = Make("button", 0, 0, backbutton);
             Collider(pause, 100, 100);

@@ -127,7 +127,7 @@ public class Baby2Cache : MonoBehaviour {
 
         List<string> urlArray = new List<string>(); 
 
-        JsonData tempApps = GetMainFrame()["recommendedApps"]["apps"];
+        JsonData tempApps = GetJsonValue(GetJsonValue(GetMainFrame(), "recommendedApps"), "apps");
         if (tempApps != null && tempApps.IsArray) {
             for (int i = 0; i < tempApps.Count; ++i) {
                 JsonData temp = tempApps[i];
@@ -136,7 +136,7 @@ public class Baby2Cache : MonoBehaviour {
         }
 
         
-        JsonData tempEditApps = GetMainFrame()["editorApps"]["apps"];
+        JsonData tempEditApps = GetJsonValue(GetJsonValue(GetMainFrame(), "editorApps"), "apps");
         if (tempEditApps != null && tempEditApps.IsArray) {
             for (int i = 0; i < tempEditApps.Count; ++i) {
                 JsonData temp = tempEditApps[i];
@@ -154,7 +154,7 @@ public class Baby2Cache : MonoBehaviour {
     private void onDownloadIconComplete() {
         List<string> urlArray = new List<string>(); 
 
-        JsonData tempApps = GetMainFrame()["interstitialApps"]["apps"];
+        JsonData tempApps = getInterstitialApps();
         if (tempApps != null && tempApps.IsArray) {
             for (int i = 0; i < tempApps.Count; ++i) {
                 JsonData temp = tempApps[i];
@@ -251,9 +251,16 @@ public class Baby2Cache : MonoBehaviour {
             callback(false, null);
         } else {
             // The BOM and null characters are removed before parsing, since LitJson would reject
-            // them.
-            callback(true, JsonMapper.ToObject(RemoveBom(www.text)));
+            // them. A response that is not JSON counts as a failed download.
+            JsonData json = null;
+            try {
+                json = JsonMapper.ToObject(RemoveBom(www.text));
+            } catch (Exception ex) {
+                Debug.Log(ex.ToString());
+            }
+            callback(json != null, json);
         }
+        www.Dispose();
 
     }
 
@@ -323,7 +330,7 @@ public class Baby2Cache : MonoBehaviour {
         string url = (string)readFileRang.Current;
         if (string.IsNullOrEmpty(url)) {
 
-            DownLoadTexture(complete);
+            DownloadToLoadNoCache(complete);
             return;
         }
 
@@ -331,14 +338,14 @@ public class Baby2Cache : MonoBehaviour {
 
         string localName = localPath + localFileName;
         if (File.Exists(localName)) {
-            DownLoadTexture(complete);
+            DownloadToLoadNoCache(complete);
         } else {
             DownLoadTexture(url, (bool result, Texture2D texture2D) => {
                 if (result) {
                     Debug.Log("download:" + url);
                     SaveTexture2DToLocal(localName, texture2D);
                 }
-                DownLoadTexture(complete);
+                DownloadToLoadNoCache(complete);
             });
         }
     }
@@ -396,6 +403,7 @@ public class Baby2Cache : MonoBehaviour {
         } else {
             callback(true, www.texture);
         }
+        www.Dispose();
     }
 
     #endregion

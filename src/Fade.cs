@@ -15,15 +15,15 @@ public class FadeEvent {
 
 		private List<FadeEvent>	listFadeEvents = new List<FadeEvent>();	/// 列表
 		/// <summary>
-		/// Removals requested while the list is being iterated are deferred here. Removing during
-		/// the foreach would invalidate the enumerator.
+		/// Removals requested while the list is being iterated are deferred here, until every event
+		/// has ticked this frame.
 		/// </summary>
 		private List<FadeEvent> removeQueues;						///// 移除队列
 		
 		private void Update() {
 			this.isUpdating = true;									/// 正在循环
 			float dt = Time.deltaTime;
-			foreach (FadeEvent fadeEvent in this.listFadeEvents) {
+			foreach (FadeEvent fadeEvent in this.listFadeEvents.ToArray()) {
 				fadeEvent.Update(dt);
 			}
 			this.isUpdating = false;								/// 结束循环
@@ -36,8 +36,8 @@ public class FadeEvent {
 			}
 		}
 		/// <summary>
-		/// Adding while Update iterates would still invalidate the enumerator. This covers a
-		/// completion callback that starts a new event.
+		/// Update iterates over a copy, so a completion callback may start a new event; it ticks
+		/// from the next frame.
 		/// </summary>
 		public void AddEvent(FadeEvent e) { this.listFadeEvents.Add(e); }
 		public void RemoveEvent(FadeEvent e) {
@@ -69,6 +69,7 @@ public class FadeEvent {
 		// Starting an event that is already running does not add it twice.
 		if (this.active) return this;/// 返回原亊件
 		this.initializeManager(); /// 初始化亊件管理
+		this.currentTime = 0;
 		this.active = true;	 /// 激发
 		mgr.AddEvent(this);
 		return this;

@@ -32,8 +32,9 @@ public class MoreGameBeatFrame : MonoBehaviour {
 
             checkAppInfos();
 
-            // The app list is looked up again on every tick until the cache provides one.
-            if (apps == null) {
+            // The app list is looked up again on every tick until the cache provides one; an empty
+            // list shows no icon.
+            if (apps == null || apps.Count == 0) {
                 return;
             }
 

@@ -33,12 +33,14 @@ public class PushMask : MonoBehaviour {
     }
 
     void OnDisable() {
-        // Entries are kept after restoring; a root destroyed since then is skipped.
+        // A root destroyed since then is skipped; the entries are cleared, so the next time restores
+        // only what it hid.
         foreach (var item in maskActiveContent) {
             if (item.Value) {
                 item.Value.SetActive(true);
             }
         }
+        maskActiveContent.Clear();
     }
 
 }

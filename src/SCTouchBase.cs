@@ -90,11 +90,11 @@ public class SCTouchBase : SCTouchBaseRoot {
 		canStayScreen = false;
 	}
 	protected void ClearNotOutScreen(Rect rect){
-		canStayScreen = false;
+		canStayScreen = true;
 		moveRect = rect;
 	}
 	protected void ClearNotOutScreen(float d){
-		canStayScreen = false;
+		canStayScreen = true;
 		getLimitRect(d);
 	}
 	

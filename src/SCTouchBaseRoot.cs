@@ -68,15 +68,15 @@ public class SCTouchBaseRoot : SCGameBase {
         if (!usedTouch) {
 		usedTouch = true;
 		
-		// Down, held and up are exclusive per frame, so a press and release in the same frame only
-		// delivers the down.
+		// Down and held are exclusive per frame; up is checked on its own, so a press and release in
+		// the same frame delivers both.
 		if(Input.GetMouseButtonDown(0)){
 			JudgeRay2ButtonDownGloal(Input.mousePosition);
 		}
 		else if(Input.GetMouseButton(0)){
 			JudgeRay2ButtonGloal(Input.mousePosition);
 		}
-		else if(Input.GetMouseButtonUp(0)){
+		if(Input.GetMouseButtonUp(0)){
 			JudgeRay2ButtonUpGloal(Input.mousePosition);
 		}
         }

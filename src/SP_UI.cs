@@ -21,7 +21,7 @@ public class SP_UI : SCGameBase
         string O = transform.parent.gameObject.name;
         if (O == "backbutton")
         {
-            OnPressGoBack();
+            OnPressBackButton();
         }
         else if (O == "smallback")
         {

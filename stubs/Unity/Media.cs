@@ -151,7 +151,7 @@ namespace UnityEngine
     }
 
     /// <summary>file:// reads the file; http(s):// makes a GET request. UNITY_URL_MAP=FROM=TO replaces the prefix FROM.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         public bool isDone { get; private set; }
@@ -181,6 +181,9 @@ namespace UnityEngine
 
         public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { return bytes == null ? null : new Texture2D(bytes); } }
+
+        /// <summary>Releases the response; the texture made from it stays.</summary>
+        public void Dispose() { bytes = null; }
     }
 
     /// <summary>There is no Java VM: each call prints itself (class, member, arguments) and answers a description.</summary>

@@ -310,7 +310,7 @@ namespace Shape.Tests
             Play("Shape");
             Host.Wait(3);
             AudioSource belt = Belt();
-            Go("backbutton/button").SendMessage("OnPressBackButton");
+            Go("backbutton/button").SendMessage("OnClick");
             Assert.Equal(0, Time.timeScale);
             Assert.False(belt.isPlaying);
             Assert.Null(Go("backbutton"));
@@ -327,7 +327,6 @@ namespace Shape.Tests
             string[][] buttons = {
                 new[] { "pausepanel/smallgoon/button", "OnPressRebuild", "Shape" },
                 new[] { "pausepanel/smallback/button", "OnClick", "Loading" },
-                new[] { "backbutton/button", "OnClick", "Loading" },
                 new[] { "score/root/restart", "OnScoreReStart", "Shape" },
                 new[] { "score/root/back", "OnScoreBack", "Loading" },
             };

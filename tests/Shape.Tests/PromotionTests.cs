@@ -21,12 +21,13 @@ namespace Shape.Tests
         private readonly string data = Path.Combine(Path.GetTempPath(), "shape-promo-" + Guid.NewGuid().ToString("N"));
         private readonly Dictionary<string, string> saved = new Dictionary<string, string>();
         private readonly HttpListener server;
+        private readonly int port;
 
         public PromotionTests()
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             server = PromoServer.Server.Start(port, Path.Combine(AppContext.BaseDirectory, "data"));
             Env("UNITY_URL_MAP", "https://api.promo.example/=http://127.0.0.1:" + port + "/");
@@ -198,19 +199,34 @@ namespace Shape.Tests
         }
 
         [Fact]
-        public void WithTheServerAwayTheSavedListAndIconsFromDiskAreUsed()
+        public void WithTheServerAwayOrNotAnsweringJsonTheSavedListAndIconsFromDiskAreUsed()
         {
             Start();
             Host.Wait(0.5f);
-            server.Stop();
+            // The list's address answers with an icon, which is not JSON; then the server goes away.
+            Action[] failures = {
+                () => Env("UNITY_URL_MAP", "https://api.promo.example/promotion/v0/moregame=http://127.0.0.1:" + port + "/icons/colourtrain.png"),
+                () => server.Stop(),
+            };
+            foreach (Action failure in failures)
+            {
+                failure();
+                Start();
+                output.GetStringBuilder().Clear();
+                Host.Wait(0.5f);
+                Assert.Single(Lines("WEB读取mainframe失败"));
+                Assert.Empty(Lines("download:"));
+                Assert.True(Cache.IsCacheComplete());
+                Assert.Same(Cache.GetTextureFrame(Icons + "colourtrain.png"), MoreGames.GetComponent<SpriteRenderer>().sprite.texture);
+                Assert.Equal(64, MoreGames.GetComponent<SpriteRenderer>().sprite.texture.width);
+            }
+
+            // A saved list with no apps: the button shows its own sprite.
+            File.WriteAllText(Path.Combine(data, "image", "WebMainFrame.json"),
+                "{\"recommendedApps\":{\"apps\":[]},\"editorApps\":{\"apps\":[]},\"interstitialApps\":{\"apps\":[]}}");
             Start();
-            output.GetStringBuilder().Clear();
-            Host.Wait(0.5f);
-            Assert.Single(Lines("WEB读取mainframe失败"));
-            Assert.Empty(Lines("download:"));
-            Assert.True(Cache.IsCacheComplete());
-            Assert.Same(Cache.GetTextureFrame(Icons + "colourtrain.png"), MoreGames.GetComponent<SpriteRenderer>().sprite.texture);
-            Assert.Equal(64, MoreGames.GetComponent<SpriteRenderer>().sprite.texture.width);
+            Host.Wait(5);
+            Assert.Equal("moregame", MoreGames.GetComponent<SpriteRenderer>().sprite.name);
         }
 
         /// <summary>Whether the more-games button shows in Loading, in Shape (by the start button), back in Loading.</summary>
@@ -225,6 +241,7 @@ namespace Shape.Tests
             Assert.Equal("Shape", Application.loadedLevelName);
             bool shape = MoreGames != null;
             GameObject.Find("backbutton/button").SendMessage("OnClick");
+            GameObject.Find("pausepanel/smallback/button").SendMessage("OnClick");
             Host.Wait(0.1f);
             Assert.Equal("Loading", Application.loadedLevelName);
             return new[] { loading, shape, MoreGames != null };
@@ -251,6 +268,14 @@ namespace Shape.Tests
             Assert.Null(GameObject.Find("MoreGame"));
             Host.Wait(1);
             Assert.Null(GameObject.Find("MoreGame"));
+            PushMask mask = GameObject.Find("PushMask").GetComponent<PushMask>();
+            mask.enabled = false;
+            GameObject root = GameObject.Find("MoreGame");
+            root.SetActive(false);
+            mask.enabled = true;
+            mask.enabled = false;
+            Assert.False(root.activeSelf);
+            root.SetActive(true);
             GameObject.Find("PushView").SendMessage("onCloseButton");
             Host.Frame();
             Assert.NotNull(MoreGames);

@@ -74,6 +74,20 @@ namespace Shape.Tests
             Assert.Equal(100, go.transform.position.x, 3);
         }
 
+        [Fact]
+        public void AFadeEventsCompletionMayRestartItAndStartAnother()
+        {
+            List<string> done = new List<string>();
+            FadeEvent loop = null;
+            loop = new FadeEvent(0.25f, null, () => { done.Add("loop"); if (done.Count == 1) loop.Start(); });
+            loop.Start();
+            FadeEvent.ScheduleOnce(0.25f, () => FadeEvent.ScheduleOnce(0.25f, () => done.Add("chained")));
+            Host.Wait(0.27f);
+            Assert.Equal(new[] { "loop" }, done);
+            Host.Wait(0.25f);
+            Assert.Equal(new[] { "loop", "loop", "chained" }, done);
+        }
+
         public static IEnumerable<object[]> Easings()
         {
             return typeof(Fade).GetNestedTypes().Where(t => typeof(Fade.IEaseUpdate).IsAssignableFrom(t) && !t.IsInterface).Select(t => new object[] { t.Name });
@@ -175,6 +189,10 @@ namespace Shape.Tests
             Host.MouseDown(512, 384);
             Host.MouseUp(512, 384);
             Assert.Equal(2, button.clicks);
+            Host.Wait(0.2f);
+            Host.Tap(512, 384);
+            Assert.Equal(3, button.clicks);
+            Assert.Same(up, go.GetComponent<SpriteRenderer>().sprite);
         }
 
         [Fact]
@@ -209,6 +227,7 @@ namespace Shape.Tests
             public override bool OnDragOut() { calls.Add("out"); return true; }
             public override bool OnTouchUp(Vector3 T) { calls.Add("up"); return true; }
             public override void OnTouchOver(Vector3 T) { calls.Add("over"); }
+            public void Confine(Rect area) { ClearNotOutScreen(area); }
         }
 
         [Fact]
@@ -243,6 +262,9 @@ namespace Shape.Tests
             d.OnPostTouchOver(Vector3.zero);
             Assert.Equal(374 * 4 / 3f - 10, plain.transform.position.x, 3);
             Assert.Equal(-374, plain.transform.position.y, 3);
+            d.Confine(new Rect(-100, -50, 200, 100));
+            d.OnPostTouchOver(Vector3.zero);
+            Assert.Equal(new Vector3(100, -50, 0), plain.transform.position);
         }
 
         private class Game : SCGameBase
