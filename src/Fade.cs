@@ -23,8 +23,11 @@ public class FadeEvent {
 		private void Update() {
 			this.isUpdating = true;									/// 正在循环
 			float dt = Time.deltaTime;
-			foreach (FadeEvent fadeEvent in this.listFadeEvents.ToArray()) {
-				fadeEvent.Update(dt);
+			// Removals wait in removeQueues, so the list only grows here; counting first ticks just the
+			// events that were there when the frame began.
+			int count = this.listFadeEvents.Count;
+			for (int i = 0; i < count; i++) {
+				this.listFadeEvents[i].Update(dt);
 			}
 			this.isUpdating = false;								/// 结束循环
 
@@ -36,8 +39,8 @@ public class FadeEvent {
 			}
 		}
 		/// <summary>
-		/// Update iterates over a copy, so a completion callback may start a new event; it ticks
-		/// from the next frame.
+		/// A completion callback may start a new event while Update runs; it ticks from the next
+		/// frame.
 		/// </summary>
 		public void AddEvent(FadeEvent e) { this.listFadeEvents.Add(e); }
 		public void RemoveEvent(FadeEvent e) {
